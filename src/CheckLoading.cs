@@ -6,13 +6,14 @@ public class CheckLoading : MonoBehaviour
     [SerializeField] private UnityEvent onEndLoading;
     
     /// <summary>
-    /// Invokes the event on every frame while LoadingScene.isLoading is false, not once.
+    /// Invokes the event once, on the first frame LoadingScene.isLoading is false.
     /// </summary>
     void Update()
     {
         if(!LoadingScene.isLoading)
         {
             onEndLoading.Invoke();
+            enabled = false;
         }
     }
 }

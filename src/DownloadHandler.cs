@@ -83,8 +83,8 @@ public class DownloadHandler : MonoBehaviour
 			ModelDownloader.instance.StartDownloading();
 			return false;
 		}
-		// Only the .obj download triggers loading; the .mtl is only saved, so when the .obj
-		// arrives its material may not be on disk yet.
+		// Only the .obj download triggers loading; the .mtl is only saved, and ModelDownloader
+		// fetches it first, so the material is on disk when the .obj arrives.
 		if (www.url.Contains(".obj"))
 			return true;
 		else return false;
@@ -113,9 +113,9 @@ public class DownloadHandler : MonoBehaviour
 		{
 			if (kvp.Value == parent)
 			{
-				// The enum value minus one gives the animation index, so an enum value of 1
-				// selects index 0. If no target matches the parent, the index stays 0.
-				animIndex = (int)kvp.Key.animation - 1;
+				// The enum value is the animation index. If no target matches the parent, the index
+				// stays 0.
+				animIndex = (int)kvp.Key.animation;
 			}
 		}
 		AnimationController.instance.SetController(parent, animIndex);

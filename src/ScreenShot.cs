@@ -7,9 +7,8 @@ public class ScreenShot : MonoBehaviour {
 
     void Update () {
         if (Input.GetKeyUp(KeyCode.P)) {
-            // Time.deltaTime is the frame length, not a timestamp, so two captures can get the
-            // same name and overwrite each other.
-            ScreenCapture.CaptureScreenshot ("SomeLevel + " + Time.deltaTime, scaleFactor);
+            // Named by the time since start, so each capture gets its own file.
+            ScreenCapture.CaptureScreenshot ("SomeLevel + " + Time.time, scaleFactor);
         }
     }
 }
