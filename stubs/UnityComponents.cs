@@ -72,8 +72,8 @@ namespace UnityEngine
     public class Material : Object
     {
         public Color color = new Color(1, 1, 1, 1);
-        public Material(Shader shader) { this.shader = shader; }
-        public Shader shader { get; }
+        /// <summary>Nothing is drawn, so the shader is not kept.</summary>
+        public Material(Shader shader) { }
     }
 
     public class Mesh : Object
