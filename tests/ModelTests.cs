@@ -45,8 +45,7 @@ public class ModelTests : SceneTest
     {
         var url = Model("late", null);
         Build(url);
-        NewYearScene.Run(0.5f);
-        Assert.True(Count("Download failde") > 0);
+        Assert.True(NewYearScene.RunUntil(() => Count("Download failde") > 0, 5));
         Assert.Equal(0, Meshes());
 
         File.WriteAllText(Path.Combine(folder, "late.obj"), Quad);
