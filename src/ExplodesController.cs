@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The fireworks of the first scene: explodes[i] plays with audiosExplode[i].
+/// The fireworks of the first scene and their sounds, kept like ConfittiController.
 /// </summary>
 public class ExplodesController : MonoBehaviour
 {
