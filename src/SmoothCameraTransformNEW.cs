@@ -77,14 +77,14 @@ public class SmoothCameraTransformNEW : MonoBehaviour
             (Mathf.Abs(transform.position.x - lastX) > trasMin ||
             Mathf.Abs(transform.position.y - lastY) > trasMin ||
             Mathf.Abs(transform.position.z - lastZ) > trasMin) &&
-            (Mathf.Abs(transform.position.x - lastX) < trasMax ||
-            Mathf.Abs(transform.position.y - lastY) < trasMax ||
+            (Mathf.Abs(transform.position.x - lastX) < trasMax &&
+            Mathf.Abs(transform.position.y - lastY) < trasMax &&
             Mathf.Abs(transform.position.z - lastZ) < trasMax)
-            || (Mathf.Abs(myrx - lastRX) > rotMin &&
-            Mathf.Abs(myry - lastRY) > rotMin &&
-            Mathf.Abs(myrz - lastRZ) > rotMin
-            && (Mathf.Abs(myrx - lastRX) < rotMax ||
-            Mathf.Abs(myry - lastRY) < rotMax ||
+            || ((Mathf.Abs(myrx - lastRX) > rotMin ||
+            Mathf.Abs(myry - lastRY) > rotMin ||
+            Mathf.Abs(myrz - lastRZ) > rotMin)
+            && (Mathf.Abs(myrx - lastRX) < rotMax &&
+            Mathf.Abs(myry - lastRY) < rotMax &&
             Mathf.Abs(myrz - lastRZ) < rotMax))
             )
         {

@@ -32,7 +32,9 @@ public class SmoothTransform : MonoBehaviour
 
     Vector3 normalpos = new Vector3(0, 0, -2);
     private float smoothTime = 0.05f;
+    private float xVelocity;
     private float yVelocity = .5f;
+    private float zVelocity;
     public float smoothness = 0.5f;
 
     public enum UpdateTime
@@ -51,9 +53,17 @@ public class SmoothTransform : MonoBehaviour
         }
     }
 
+    void Start()
+    {
+        // The first smoothed frame starts from the object's own pose.
+        rot = transform.rotation;
+        pos = transform.position;
+    }
+
     void Update()
     {
-        if (updateTime == UpdateTime.UPDATE)
+        // While the target is lost, LateUpdate alone eases the object home.
+        if (updateTime == UpdateTime.UPDATE && Sample.ARGlobalSetupBehaviour.targetLost == false)
         {
             update();
         }
@@ -72,9 +82,9 @@ public class SmoothTransform : MonoBehaviour
         }
         else
         {
-            float newPosX = Mathf.SmoothDamp(transform.position.x, normalpos.x, ref yVelocity, smoothTime);
+            float newPosX = Mathf.SmoothDamp(transform.position.x, normalpos.x, ref xVelocity, smoothTime);
             float newPosY = Mathf.SmoothDamp(transform.position.y, normalpos.y, ref yVelocity, smoothTime);
-            float newPosZ = Mathf.SmoothDamp(transform.position.z, normalpos.z, ref yVelocity, smoothTime);
+            float newPosZ = Mathf.SmoothDamp(transform.position.z, normalpos.z, ref zVelocity, smoothTime);
 
             transform.position = new Vector3(newPosX, newPosY, newPosZ);
 
@@ -100,9 +110,9 @@ public class SmoothTransform : MonoBehaviour
         }
         else
         {
-            float newPosX = Mathf.SmoothDamp(transform.position.x, normalpos.x, ref yVelocity, smoothTime);
+            float newPosX = Mathf.SmoothDamp(transform.position.x, normalpos.x, ref xVelocity, smoothTime);
             float newPosY = Mathf.SmoothDamp(transform.position.y, normalpos.y, ref yVelocity, smoothTime);
-            float newPosZ = Mathf.SmoothDamp(transform.position.z, normalpos.z, ref yVelocity, smoothTime);
+            float newPosZ = Mathf.SmoothDamp(transform.position.z, normalpos.z, ref zVelocity, smoothTime);
 
             transform.position = new Vector3(newPosX, newPosY, newPosZ);
 

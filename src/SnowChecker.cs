@@ -16,8 +16,8 @@ public class SnowChecker : MonoBehaviour
     {
         hander = hand;
         // Stops any tween still running on the old hand so a new path does not fight a
-        // half-finished one; only tweens targeting this object are killed.
-        DOTween.Kill(hander);
+        // half-finished one; only tweens targeting its transform are killed.
+        DOTween.Kill(hander.transform);
         snow.transform.SetParent(snowPos);
         snow.transform.localPosition = new Vector3(0, 0, 0);
         hander.transform.SetParent(startPos.parent);

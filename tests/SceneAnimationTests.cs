@@ -78,6 +78,15 @@ public class SceneAnimationTests : SceneTest
         Assert.Equal(0, text.color.a);
         Assert.Equal(0, second.groundMainObject.transform.localScale.y);
         Assert.False(scene.secondConfetti.confittie.Exists(p => p.IsAlive()));
+
+        var checker = scene.camera.GetComponent<SnowChecker>();
+        bool wiped = false;
+        checker.StartCleaning(() => wiped = true);
+        NewYearScene.Run(1);
+        checker.SetElems(scene.hand, second.snowInFace);
+        NewYearScene.Run(4);
+        Assert.False(wiped);
+        Assert.Equal(checker.startPos.localPosition, scene.hand.transform.localPosition);
     }
 
     [Fact]

@@ -56,11 +56,13 @@ public class TargetAndFrameTests : SceneTest
     {
         Loaded();
         scene.tracker.CameraSees(scene.firstTarget, true);
+        var own = new GameObject("NoCamera").AddComponent<SmoothTransform>();
+        own.transform.position = new Vector3(1, 0, 0);
         NewYearScene.Frame();
-        scene.camera.transform.position = new Vector3(2, 0, 0);
+        Assert.Equal(new Vector3(1, 0, 0), own.transform.position);
+        scene.camera.transform.position = new Vector3(0.1f, 0, 0);
         NewYearScene.Frame();
-        float x = scene.content.transform.position.x;
-        Assert.InRange(x, 0.01f, scene.camera.transform.position.x - 0.01f);
+        Assert.Equal(0.01f, scene.content.transform.position.x, 0.0001f);
 
         scene.firstTarget.GameObjectActiveControl = false;
         scene.tracker.CameraSees(scene.firstTarget, false);
@@ -72,7 +74,7 @@ public class TargetAndFrameTests : SceneTest
     }
 
     [Fact]
-    public void CameraFollowsAMoveInsideTheBandAndHoldsAgainstJitter()
+    public void CameraFollowsAMoveInsideTheBandAndHoldsAgainstJitterAndJumps()
     {
         Loaded();
         scene.camera.transform.position = new Vector3(0.1f, 0, 0);
@@ -81,6 +83,12 @@ public class TargetAndFrameTests : SceneTest
         scene.camera.transform.position = new Vector3(0.05f, 0, 0);
         NewYearScene.Frame();
         Assert.Equal(0.02f, scene.camera.transform.position.x, 0.0001f);
+        scene.camera.transform.position = new Vector3(1, 0, 0);
+        NewYearScene.Frame();
+        Assert.Equal(0.02f, scene.camera.transform.position.x, 0.0001f);
+        scene.camera.transform.rotation = Quaternion.Euler(0, 4, 0);
+        NewYearScene.Frame();
+        Assert.Equal(0.8f, scene.camera.transform.localEulerAngles.y, 0.001f);
     }
 
     [Fact]
