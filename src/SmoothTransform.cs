@@ -62,8 +62,7 @@ public class SmoothTransform : MonoBehaviour
 
     void Update()
     {
-        // While the target is lost, LateUpdate alone eases the object home.
-        if (updateTime == UpdateTime.UPDATE && Sample.ARGlobalSetupBehaviour.targetLost == false)
+        if (updateTime == UpdateTime.UPDATE)
         {
             update();
         }
@@ -72,7 +71,7 @@ public class SmoothTransform : MonoBehaviour
     void LateUpdate()
     {
         // While the target is lost, the object eases toward normalpos in about smoothTime seconds
-        // and its rotation is reset, whatever updateTime is.
+        // and its rotation is reset; with UPDATE, update() does this in Update instead.
         if (Sample.ARGlobalSetupBehaviour.targetLost == false)
         {
             if (updateTime == UpdateTime.LATE_UPDATE)
@@ -80,7 +79,7 @@ public class SmoothTransform : MonoBehaviour
                 update();
             }
         }
-        else
+        else if (updateTime != UpdateTime.UPDATE)
         {
             float newPosX = Mathf.SmoothDamp(transform.position.x, normalpos.x, ref xVelocity, smoothTime);
             float newPosY = Mathf.SmoothDamp(transform.position.y, normalpos.y, ref yVelocity, smoothTime);
