@@ -72,10 +72,10 @@ public class SecondAnimType : MonoBehaviour
         
         cam = Camera.main.gameObject;
         var logoTrans = transform.parent.GetChild(0);
-        logoStartPos = new Vector3(logoTrans.localPosition.x, logoTrans.localPosition.y, logoTrans.localPosition.z);
-        logoStartRot = new Quaternion(logoTrans.localRotation.x, logoTrans.localRotation.y, logoTrans.localRotation.z, logoTrans.localRotation.w);
-        var logoInnerTrans = transform.parent.GetChild(0).GetChild(0);
-        logoStartScale = new Vector3(logoInnerTrans.localScale.x, logoInnerTrans.localScale.y, logoInnerTrans.localScale.z);
+        logoStartPos = logoTrans.localPosition;
+        logoStartRot = logoTrans.localRotation;
+        var logoInnerTrans = logoTrans.GetChild(0);
+        logoStartScale = logoInnerTrans.localScale;
     }
 
     public void Reseter(bool clear)
@@ -90,7 +90,7 @@ public class SecondAnimType : MonoBehaviour
         var logoTrans = transform.parent.GetChild(0);
         logoTrans.localPosition = logoStartPos;
         logoTrans.localRotation = logoStartRot;
-        var logoInnerTrans = transform.parent.GetChild(0).GetChild(0);
+        var logoInnerTrans = logoTrans.GetChild(0);
         logoInnerTrans.localScale = logoStartScale;
         logoInnerTrans.localPosition = new Vector3(0, 0, 0);
         logoInnerTrans.localEulerAngles = new Vector3(0, 0, 0);
