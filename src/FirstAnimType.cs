@@ -48,7 +48,7 @@ public class FirstAnimType : MonoBehaviour
     public void SantaStart()
     {
         santa.gameObject.SetActive(true);
-        santa.transform.localPosition = new Vector3(0, 0, 0);
+        santa.transform.localPosition = Vector3.zero;
         santa.transform.localEulerAngles = new Vector3(0, 90, 0);
         santa.GetComponent<Animator>().SetTrigger("StartRun");
         

@@ -61,7 +61,7 @@ public class SantaRotator : MonoBehaviour {
     /// Resets the pose so the next enable starts clean.
     /// </summary>
     private void OnDisable () {
-        transform.localPosition = new Vector3 (0, 0, 0);
+        transform.localPosition = Vector3.zero;
         transform.localEulerAngles = new Vector3 (0, -53.619f, 0);
     }
 

@@ -92,8 +92,8 @@ public class SecondAnimType : MonoBehaviour
         logoTrans.localRotation = logoStartRot;
         var logoInnerTrans = logoTrans.GetChild(0);
         logoInnerTrans.localScale = logoStartScale;
-        logoInnerTrans.localPosition = new Vector3(0, 0, 0);
-        logoInnerTrans.localEulerAngles = new Vector3(0, 0, 0);
+        logoInnerTrans.localPosition = Vector3.zero;
+        logoInnerTrans.localEulerAngles = Vector3.zero;
         if(screenSnowSprite != null)
             screenSnowSprite.alpha = 0;
         groundParticles.ForEach(f=>
@@ -108,7 +108,7 @@ public class SecondAnimType : MonoBehaviour
         if(cam)
             cam.GetComponent<BoxCollider>().enabled = false;
         // Zero scale hides the ground until StartSecondPhase grows it.
-        groundMainObject.transform.localScale = new Vector3(0,0,0);
+        groundMainObject.transform.localScale = Vector3.zero;
         needToOff.ForEach(f=>
         {
             if(f)

@@ -87,7 +87,7 @@ public class SmoothTransform : MonoBehaviour
 
             transform.position = new Vector3(newPosX, newPosY, newPosZ);
 
-            transform.rotation = Quaternion.Euler(0, 0, 0);
+            transform.rotation = Quaternion.identity;
         }
        
     }
@@ -115,7 +115,7 @@ public class SmoothTransform : MonoBehaviour
 
             transform.position = new Vector3(newPosX, newPosY, newPosZ);
 
-            transform.rotation = Quaternion.Euler(0, 0, 0);
+            transform.rotation = Quaternion.identity;
         }
 
     }

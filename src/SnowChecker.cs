@@ -19,7 +19,7 @@ public class SnowChecker : MonoBehaviour
         // half-finished one; only tweens targeting its transform are killed.
         DOTween.Kill(hander.transform);
         snow.transform.SetParent(snowPos);
-        snow.transform.localPosition = new Vector3(0, 0, 0);
+        snow.transform.localPosition = Vector3.zero;
         hander.transform.SetParent(startPos.parent);
         // The hand is parented to the start point's parent, so start, mid and end local
         // coordinates share one space.
