@@ -45,7 +45,7 @@ public class CanvasController : MonoBehaviour
 
     public void Scan_panel_off()
     {
-        Debug.Log($"(2)--> Sharic_Panel_Off");
+        Debug.Log("(2)--> Sharic_Panel_Off");
         foreach (Image img in ScanPanelImg)
         {
             // Names are matched by a lowercase substring. The info button also closes the side
@@ -68,7 +68,7 @@ public class CanvasController : MonoBehaviour
     {
         Stop_btn.SetActive(false);
         
-        Debug.Log($"(1)--> Sharic_Panel_On");
+        Debug.Log("(1)--> Sharic_Panel_On");
         foreach (Image img in ScanPanelImg)
         {
             if (img.gameObject.name.ToLower().Contains("darktin"))

@@ -85,7 +85,7 @@ public class FirstAnimType : MonoBehaviour
         exploder.StopAll(false, false);
 
         CanvasController.instance.Scan_panel_on();
-        Debug.Log($"->> Restarter!!!");
+        Debug.Log("->> Restarter!!!");
     }
 
     private IEnumerator InitSanta()

@@ -50,13 +50,13 @@ public class SecondAnimType : MonoBehaviour
     {
         Reseter(true);
         calltimes++;
-        Debug.Log($"Disabler");
+        Debug.Log("Disabler");
     }
 
     void OnEnable()
     {
         StartFirstPhase();
-        Debug.Log($"Enabler");
+        Debug.Log("Enabler");
     }
 
     /// <summary>
@@ -82,7 +82,7 @@ public class SecondAnimType : MonoBehaviour
     {
         CanvasController.instance.Scan_panel_on();
         
-        Debug.Log($"--> Resseter");
+        Debug.Log("--> Resseter");
         // Tweens and coroutines stop before the transforms are restored, so a running tween or a
         // pending Counter cannot overwrite the restored values or start a phase again.
         DOTween.KillAll();
@@ -141,7 +141,7 @@ public class SecondAnimType : MonoBehaviour
     /// </summary>
     public void StartFirstPhase()//sneg visible
     {
-        Debug.Log($"Start First");
+        Debug.Log("Start First");
         Reseter(false);
         inFace = true;
         if(!cam)
@@ -198,7 +198,7 @@ public class SecondAnimType : MonoBehaviour
     {
         cam.GetComponent<BoxCollider>().enabled = false;
 
-        Debug.Log($"Start second");
+        Debug.Log("Start second");
         // Each axis overshoots and then settles at 0.01. For X that is 0.019 over 0.6 s, then 0.01
         // over 0.4 s. All three axes finish by 1.0 s, before the particles start at 1.5 s.
         groundMainObject.transform.DOScaleX(0.019f, 0.6f).OnComplete(() =>
@@ -241,7 +241,7 @@ public class SecondAnimType : MonoBehaviour
     
     public void StartThirdPhase()
     {
-        Debug.Log($"Start third");
+        Debug.Log("Start third");
         StartCoroutine(Counter(1, CupsAnim));
     }
     
@@ -281,7 +281,7 @@ public class SecondAnimType : MonoBehaviour
 
     public void StartFourthPhase()
     {
-        Debug.Log($"StartFourth");
+        Debug.Log("StartFourth");
         var logoInnerTrans = transform.parent.GetChild(0).GetChild(0);
         // Scales from the current scale, not the stored one. After the earlier 0.6 step the logo
         // ends at 0.18 of its start scale.
@@ -293,7 +293,7 @@ public class SecondAnimType : MonoBehaviour
 
     private IEnumerator Forth_faze_rutine()
     {
-        Debug.Log($"StartFourth");
+        Debug.Log("StartFourth");
         var logoInnerTrans = transform.parent.GetChild(0).GetChild(0);
         logoInnerTrans.DOScale(new Vector3(logoInnerTrans.localScale.x * 0.3f, logoInnerTrans.localScale.y * 0.3f, logoInnerTrans.localScale.z * 0.3f), 1.5f);
         celebText.GetComponent<SpriteRenderer>().DOColor(new Color32(255, 255, 255, 255), 1);
