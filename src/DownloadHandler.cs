@@ -9,7 +9,7 @@ using UnityEngine;
 public class DownloadHandler : MonoBehaviour
 {
 
-	CloudRecognizerBaseBehaviour baseEasyAr;
+	CloudRecognizerBaseBehaviour cloudRecognizer;
 
 	public ImageTrackerBehaviour imageTracker;
 
@@ -22,7 +22,7 @@ public class DownloadHandler : MonoBehaviour
 	void Start()
 	{
 		StartCoroutine(AddListnerModel());
-		baseEasyAr = FindObjectOfType<CloudRecognizerBaseBehaviour>();
+		cloudRecognizer = FindObjectOfType<CloudRecognizerBaseBehaviour>();
 	}
 
 	IEnumerator AddListnerModel()
@@ -41,7 +41,7 @@ public class DownloadHandler : MonoBehaviour
 	/// </summary>
 	void StopTracking(DownInfo downInfo)
 	{
-		baseEasyAr.StopDetect();
+		cloudRecognizer.StopDetect();
 		imageTracker.StopTrack();
 	}
 
@@ -105,7 +105,7 @@ public class DownloadHandler : MonoBehaviour
 
 	public void Complete(GameObject parent)
 	{
-		baseEasyAr.StartDetect();
+		cloudRecognizer.StartDetect();
 		imageTracker.StartTrack();
 		int animIndex = 0;
 
@@ -123,7 +123,7 @@ public class DownloadHandler : MonoBehaviour
 
 	public void Error(string error, GameObject parent)
 	{
-		baseEasyAr.StartDetect();
+		cloudRecognizer.StartDetect();
 		imageTracker.StartTrack();
 		Debug.Log("Error OBJLOader!!!\n" + error);
 	}
