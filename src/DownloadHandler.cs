@@ -85,9 +85,7 @@ public class DownloadHandler : MonoBehaviour
 		}
 		// Only the .obj download triggers loading; the .mtl is only saved, and ModelDownloader
 		// fetches it first, so the material is on disk when the .obj arrives.
-		if (www.url.Contains(".obj"))
-			return true;
-		else return false;
+		return www.url.Contains(".obj");
 	}
 	void SaveFile(DownInfo downInfo, byte[] bytes, string type)
 	{
