@@ -25,7 +25,6 @@ public class SmoothCameraTransformNEW : MonoBehaviour
 
         // Folds each Euler angle into a signed range: values above 270 become negative, for
         // example 350 becomes -10, so small tilts either way compare as small differences.
-        myrx = 0f;
         myrx = transform.localEulerAngles.x;
         while (myrx >= 360)
         {
@@ -41,7 +40,6 @@ public class SmoothCameraTransformNEW : MonoBehaviour
             myrx = -(360f - myrx);
         }
 
-        myry = 0f;
         myry = transform.localEulerAngles.y;
         while (myry >= 360)
         {
@@ -56,7 +54,6 @@ public class SmoothCameraTransformNEW : MonoBehaviour
             myry = -(360f - myry);
         }
 
-        myrz = 0f;
         myrz = transform.localEulerAngles.z;
         while (myrz >= 360)
         {

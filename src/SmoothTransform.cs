@@ -130,11 +130,6 @@ public class SmoothTransform : MonoBehaviour
                 deinitTargetAnchor(camera, target);
             }
         }
-        else
-        {
-        }
-
-       
     }
 
     /// <summary>

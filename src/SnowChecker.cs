@@ -10,7 +10,7 @@ public class SnowChecker : MonoBehaviour
     [SerializeField] public Transform endPos;
     [SerializeField] public Transform snowPos;
 
-    [SerializeField] public UnityEngine.GameObject hander;
+    [SerializeField] public GameObject hander;
 
     public void SetElems(GameObject hand, GameObject snow)
     {
