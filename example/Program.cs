@@ -1,5 +1,5 @@
 // Plays one session: what the camera, the animation clips and a user would do, with the scene's
-// Debug.Log lines and an [example] line where a job shows no log of its own.
+// Debug.Log lines and an [example] line where a step logs nothing of its own.
 using System;
 using System.IO;
 using System.Linq;

@@ -4,7 +4,7 @@ using Downloader;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1, 2 and 3: the model list, downloads, the OBJ load and the end of loading.</summary>
+/// <summary>The model list, downloads, the OBJ load and the end of loading.</summary>
 public class ModelTests : SceneTest
 {
     [Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 6, 7 and 8: the two scenes and the confetti, from the events that start them.</summary>
+/// <summary>The two scenes and the confetti, from the events that start them.</summary>
 public class SceneAnimationTests : SceneTest
 {
     [Fact]

@@ -3,7 +3,7 @@ using Sample;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 4, 5 and 9 to 12: the panels, the targets, pose smoothing, the tree and screenshots.</summary>
+/// <summary>The panels, the targets, pose smoothing, the tree and screenshots.</summary>
 public class TargetAndFrameTests : SceneTest
 {
     [Fact]
